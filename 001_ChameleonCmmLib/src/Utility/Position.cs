@@ -1,5 +1,5 @@
 using ChameleonCmmLib.Interfaces;
-using static ChameleonCmmLib.Metrology;
+using static ChameleonCmmLib.Utility.Metrology;
 
 namespace ChameleonCmmLib.Utility
 {

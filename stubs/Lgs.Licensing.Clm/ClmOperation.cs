@@ -1,0 +1,13 @@
+// Stand-in for the licensing client library, a licence server's client, which no package
+// registry serves. It always refuses a checkout and never contacts any network address.
+
+namespace Lgs.Licensing.Clm
+{
+    /// <summary>
+    /// Operations a configuration permits on a virtual machine.
+    /// </summary>
+    public enum ClmOperation
+    {
+        PROFILING
+    }
+}
