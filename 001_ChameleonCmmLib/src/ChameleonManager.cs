@@ -62,6 +62,7 @@ namespace ChameleonCmmLib
             if ((this.server == null) && (this.isThreadActive == false))
             {
                 System.Threading.Thread t = new System.Threading.Thread(ProcessingThread);
+                t.IsBackground = true;
                 t.Start();
                 System.Diagnostics.Trace.TraceInformation("Server Thread started! StartProcess()");
                 while (this.isThreadActive == false)

@@ -39,6 +39,15 @@ namespace ChameleonCmmLib.Tests
         }
 
         [Fact]
+        public void ParsedBodyEndsBeforeTheChecksum()
+        {
+            Assert.Equal(Rig.Xyz(1, 2, 3), LkUtil.ParseLkStr(Rig.Packet("0001", "5400", Rig.Xyz(1, 2, 3))).MsgBody);
+            LkParsedMessage param = LkUtil.ParseLkStr(Rig.Packet("0002", "6002", "1000" + Rig.Hex(2.5)));
+            Assert.Equal("1000", param.ConfigId);
+            Assert.Equal(Rig.Hex(2.5), param.MsgBody);
+        }
+
+        [Fact]
         public void ClearErrorDropsAWaitingTakeHitRequest()
         {
             LkServer s = new LkServer();

@@ -109,7 +109,7 @@ namespace ChameleonCmmLib.FDC
                         //back a success setDCC message and the  'GetHomed'. So we kind of need to
                         //respond to that 1st GetHomed a bit early, or we'll get an error back 
                         //saying ["need setmode dcc"] - so just go ahead and send it ourselves..
-                        FdcCmmParam getHomedMsg = new FdcCmmParam(ICmmProperties.PROBETYPE, ICmmOperation.SET);
+                        FdcCmmParam getHomedMsg = new FdcCmmParam(ICmmProperties.HOMED, ICmmOperation.GET);
                         getHomedMsg.PackRawOutput2Cmm();
                         getHomedMsg.Svr_NeedsCmmResponse = false;
                         CmmQueue.Add(getHomedMsg);
@@ -145,7 +145,7 @@ namespace ChameleonCmmLib.FDC
             if (retVal == true)
             {
                 Trace.TraceInformation("CLNT.SendMsg(): Sending Msg to cmm of type: " + clntMsg.MessageType.ToString());
-                SendToCmm(clntMsg);
+                SendToCmm(clntMsg, true);
                 // The command went out, but this type expects no controller reply. The server
                 // still gets an immediate "%" reply.
                 if (clntMsg.Clnt_NeedsResponseFromCmm == false && clntMsg.Svr_NeedsCmmResponse == true)
@@ -162,8 +162,7 @@ namespace ChameleonCmmLib.FDC
                     if (clntMsg.Svr_NeedsCmmResponse == true)
                     {
                         Trace.TraceInformation("CLNT.SendMsg(): Received msg with expected response and NO CMD to CMM!");
-                        // The "%" is set on iMsg, but clntMsg is the object queued.
-                        iMsg.RawCmmResponseString = "%";
+                        clntMsg.RawCmmResponseString = "%";
                         ServerQueue.Add(clntMsg);
                     }
                 }
@@ -256,8 +255,9 @@ namespace ChameleonCmmLib.FDC
                             clntMsg = null; //don't send any security errors to the APP - Just suppress it
                             break;
                         }
-                        //Errors from the CMM clear all queues
+                        //Errors from the CMM clear all queues and end a pending security round
                         UnsatisfiedMessagesToCmm.Clear();
+                        WaitingOnSecurity = false;
                         //to keep things moving, we need to clear the error
                         FdcClearError errorClearMsg = new FdcClearError();
                         errorClearMsg.PackRawOutput2Cmm();
@@ -407,6 +407,7 @@ namespace ChameleonCmmLib.FDC
                 IChmlnMessage msgToSend = MessagesToCmm[0];
                 MessagesToCmm.RemoveAt(0);
                 SendToCmm(msgToSend);
+                didSomething = true;
             }
             else if ((Machine.IsInitialized == true) && (UnsatisfiedMessagesToCmm.Count == 0) &&
                 Machine.IsAutoScales == true && (MessagesToCmm.Count == 0) && IdleCounter >= 5)
@@ -422,12 +423,13 @@ namespace ChameleonCmmLib.FDC
         }
 
         /// <summary>
-        /// Sends now if nothing awaits a reply, otherwise holds the message. Every message actually
-        /// sent counts toward the security limit, including ones needing no reply.
+        /// Sends now if nothing awaits a reply and, for a new command, nothing is held ahead of it;
+        /// otherwise holds the message. Every message actually sent counts toward the security
+        /// limit, including ones needing no reply.
         /// </summary>
-        private void SendToCmm(IChmlnMessage msg)
+        private void SendToCmm(IChmlnMessage msg, bool isNewCommand = false)
         {
-            if (UnsatisfiedMessagesToCmm.Count == 0)
+            if (UnsatisfiedMessagesToCmm.Count == 0 && (!isNewCommand || MessagesToCmm.Count == 0))
             {
                 if (msg.Clnt_NeedsResponseFromCmm == true)
                 {

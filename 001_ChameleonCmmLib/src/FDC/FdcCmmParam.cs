@@ -1,3 +1,4 @@
+using System.Globalization;
 using ChameleonCmmLib.Interfaces;
 using ChameleonCmmLib.Messages;
 using ChameleonCmmLib.Utility;
@@ -132,7 +133,7 @@ namespace ChameleonCmmLib.FDC
                         // afterwards.
                         if (ValueDouble == 0.0) ValueDouble = 1.0;
                         // Five decimal places, so 2.5 is sent as "PRBLPA 2.50000\r\n".
-                        prbString = string.Format("PRBLPA {0:0.00000}\r\n", ValueDouble);
+                        prbString = string.Format(CultureInfo.InvariantCulture, "PRBLPA {0:0.00000}\r\n", ValueDouble);
                         break;
 
                     case ICmmProperties.ACCELERATION:
@@ -142,27 +143,28 @@ namespace ChameleonCmmLib.FDC
                         if (ValueDouble == 0.0) ValueDouble = 1.0;
                         // The two leading commas leave the first two PRBLPA fields empty, so the
                         // value goes to the third field.
-                        prbString = string.Format("PRBLPA ,, {0:0.00000}\r\n", ValueDouble);
+                        prbString = string.Format(CultureInfo.InvariantCulture, "PRBLPA ,, {0:0.00000}\r\n", ValueDouble);
                         break;
 
                     case ICmmProperties.RETRACTDIST:
                         if (ValueDouble == 0.0) ValueDouble = 1.0;
-                        prbString = string.Format("PRBLPA ,, {0:0.00000}\r\n", ValueDouble);
+                        // The field after the pre-hit distance.
+                        prbString = string.Format(CultureInfo.InvariantCulture, "PRBLPA ,,, {0:0.00000}\r\n", ValueDouble);
                         break;
 
                     case ICmmProperties.CHECKDIST:
                         if (ValueDouble == 0.0) ValueDouble = 1.0;
-                        prbString = string.Format("PRBGPA {0:0.00000}\r\n", ValueDouble);
+                        prbString = string.Format(CultureInfo.InvariantCulture, "PRBGPA {0:0.00000}\r\n", ValueDouble);
                         break;
 
                     case ICmmProperties.JOGRETRACTDIST:
                         if (ValueDouble == 0.0) ValueDouble = 1.0;
-                        prbString = string.Format("SET_VAR JOGAUTORETRACTDIST, {0:0.00000}\r\n", ValueDouble);
+                        prbString = string.Format(CultureInfo.InvariantCulture, "SET_VAR JOGAUTORETRACTDIST, {0:0.00000}\r\n", ValueDouble);
                         break;
 
                     case ICmmProperties.PROBEOFFSETS:
                         // Fourteen fields: the point's X, Y and Z, then ten zeros, then -1.
-                        prbString = string.Format("PRBPIN {0:0.00000},{1:0.00000},{2:0.00000}," +
+                        prbString = string.Format(CultureInfo.InvariantCulture, "PRBPIN {0:0.00000},{1:0.00000},{2:0.00000}," +
                                                     "{3:0.00000},{4:0.00000},{5:0.00000},{6:0.00000}," +
                                                     "{7:0.00000},{8:0.00000},{9:0.00000},{10:0.00000}," +
                                                     "{11:0.00000},{12:0.00000},{13:0.00000}\r\n",

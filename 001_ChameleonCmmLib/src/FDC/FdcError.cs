@@ -58,10 +58,6 @@ namespace ChameleonCmmLib.FDC
 
             int errorCode = 0;
             ErrorData = Messages.Error.ERROR_UNKNOWN;
-            // Assigning ERROR_UNKNOWN then writing its description may change a shared object if
-            // these are static instances. The recognised codes below replace ErrorData again
-            // afterwards.
-            ErrorData.LongDescription = RawCmmResponseString;    //send the original response back to the App
 
             if (RawCmmResponseString.Equals("<2<ESTOP TRUE \r\n"))
             {
@@ -81,9 +77,6 @@ namespace ChameleonCmmLib.FDC
                 else
                 {
                     errorCode = Convert.ToInt32(RawCmmResponseString.Substring(locOfErrorCode, 10), 16);
-                    // This description is set before the switch, so a matched code replaces
-                    // ErrorData and discards it.
-                    ErrorData.ShortDescription = RawCmmResponseString.Substring(locOfErrorCode + 11);
                     switch (errorCode)
                     {
                         case 0x14000022:
@@ -118,8 +111,10 @@ namespace ChameleonCmmLib.FDC
                             ErrorData = Messages.Error.ERROR_INVALID_COMMAND;
                             break;
                     }
+                    ErrorData.ShortDescription = RawCmmResponseString.Substring(locOfErrorCode + 11);
                 }
             }
+            ErrorData.LongDescription = RawCmmResponseString;    //send the original response back to the App
             return retVal;
         }
         #endregion

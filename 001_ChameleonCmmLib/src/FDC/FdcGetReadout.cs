@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using ChameleonCmmLib.Interfaces;
 using ChameleonCmmLib.Utility;
@@ -55,11 +56,11 @@ namespace ChameleonCmmLib.FDC
             }
             // Skips the 6-character "<2<POS" prefix and expects at least three comma-separated
             // values, X, Y and Z. Fewer fields or non-numeric text throws. Parsing uses the
-            // current culture.
+            // invariant culture, as the controller writes a dot decimal.
             string[] poses = RawCmmResponseString.Substring(6).Split(',');
-            Readout.PosX = Convert.ToDouble(poses[0]);
-            Readout.PosY = Convert.ToDouble(poses[1]);
-            Readout.PosZ = Convert.ToDouble(poses[2]);
+            Readout.PosX = Convert.ToDouble(poses[0], CultureInfo.InvariantCulture);
+            Readout.PosY = Convert.ToDouble(poses[1], CultureInfo.InvariantCulture);
+            Readout.PosZ = Convert.ToDouble(poses[2], CultureInfo.InvariantCulture);
             return retVal;
         }
         #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ChameleonCmmLib.Interfaces;
 using ChameleonCmmLib.Messages;
 using ChameleonCmmLib.Utility;
@@ -47,7 +48,9 @@ namespace ChameleonCmmLib.FDC
         public bool UnpackRawCmmResponse()
         {
             string[] poses = RawCmmResponseString.Substring(RawCmmResponseString.IndexOf("<2<KEY") + 6).Split(',');
-            ReadPosition = new Position(Convert.ToDouble(poses[0]), Convert.ToDouble(poses[1]), Convert.ToDouble(poses[2]));
+            ReadPosition = new Position(Convert.ToDouble(poses[0], CultureInfo.InvariantCulture),
+                                        Convert.ToDouble(poses[1], CultureInfo.InvariantCulture),
+                                        Convert.ToDouble(poses[2], CultureInfo.InvariantCulture));
             return true;
         }
         #endregion

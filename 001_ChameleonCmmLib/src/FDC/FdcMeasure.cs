@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ChameleonCmmLib.Interfaces;
 using ChameleonCmmLib.Messages;
 using ChameleonCmmLib.Utility;
@@ -39,7 +40,7 @@ namespace ChameleonCmmLib.FDC
 
         public string PackRawOutput2Cmm()
         {
-            return (RawCmmCmdString = String.Format("PTMEAS {0:0.00000},{1:0.00000},{2:0.00000},{3:0.00000},{4:0.00000},{5:0.00000}\r\n",
+            return (RawCmmCmdString = String.Format(CultureInfo.InvariantCulture, "PTMEAS {0:0.00000},{1:0.00000},{2:0.00000},{3:0.00000},{4:0.00000},{5:0.00000}\r\n",
                 MeasurePoint.PosX, MeasurePoint.PosY, MeasurePoint.PosZ,
                 MeasurePoint.VectorI, MeasurePoint.VectorJ, MeasurePoint.VectorK));
         }
@@ -50,8 +51,9 @@ namespace ChameleonCmmLib.FDC
         public bool UnpackRawCmmResponse()
         {
             string[] hit = RawCmmResponseString.Substring(RawCmmResponseString.IndexOf("<2<HIT") + 6).Split(',');
-            MeasurePoint = new Point(Convert.ToDouble(hit[0]), Convert.ToDouble(hit[1]), Convert.ToDouble(hit[2]),
-                                     Convert.ToDouble(hit[3]), Convert.ToDouble(hit[4]), Convert.ToDouble(hit[5]));
+            CultureInfo dot = CultureInfo.InvariantCulture;
+            MeasurePoint = new Point(Convert.ToDouble(hit[0], dot), Convert.ToDouble(hit[1], dot), Convert.ToDouble(hit[2], dot),
+                                     Convert.ToDouble(hit[3], dot), Convert.ToDouble(hit[4], dot), Convert.ToDouble(hit[5], dot));
             return true;
         }
         #endregion

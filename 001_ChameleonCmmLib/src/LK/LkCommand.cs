@@ -72,7 +72,7 @@ namespace ChameleonCmmLib.LK
                 is6002Config = true;
                 configId = RawStr.Substring(9, 4);
             }
-            msgBody = RawStr.Substring(is6002Config ? 13 : 9, RawStr.Length - (is6002Config ? 14 : 10));
+            msgBody = RawStr.Substring(is6002Config ? 13 : 9, RawStr.Length - (is6002Config ? 18 : 14));
             checksum = RawStr.Substring(RawStr.Length - 5, 4);
         }
         public string MsgCounter { get { return msgCounter; } }

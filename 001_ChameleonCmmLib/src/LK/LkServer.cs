@@ -292,7 +292,16 @@ namespace ChameleonCmmLib.LK
                 {
                     Trace.TraceInformation("SVR.ProcessAppCmd(): Responding to app Only message type of: " + receivedMessage.MessageType.ToString());
                     receivedMessage.PackRawOutput2App();
-                    MessagesToApp.Add(receivedMessage);
+                    // Like a reply from the controller, it goes out at once against a waiting poll.
+                    if (ReceivedG > 0)
+                    {
+                        AppQueue.Add(receivedMessage);
+                        ReceivedG--;
+                    }
+                    else
+                    {
+                        MessagesToApp.Add(receivedMessage);
+                    }
                 }
 
                 // This serves as the request that replies from the controller are answered against
@@ -414,9 +423,6 @@ namespace ChameleonCmmLib.LK
                             LkResetReceived = true;
                             break;
                     }
-                    // Every SETPARAM reply replaces Machine, including the ones for AUTOSCALES and
-                    // other properties.
-                    Machine = cmm.Machine;
                     break;
                 case ICmmMessageType.ROTATEAB:
                     responseMessageToApp = new LkRotateAB((RotateAB)msg);

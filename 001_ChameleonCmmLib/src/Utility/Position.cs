@@ -260,7 +260,7 @@ namespace ChameleonCmmLib.Utility
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return System.HashCode.Combine(PosX, PosY, PosZ);
         }
 
         public static bool operator ==(Position Pnt1, Position Pnt2)

@@ -1,8 +1,8 @@
 // Stand-in for the coordinate measuring machine's controller, a device these machines lack. It
 // listens on 127.0.0.1 and answers the translator's FDC command text from the state it keeps:
-// homed or not, the position, DCC or manual mode, the probe head angles and the security
-// challenge. It moves nothing. Commands end with "\n" (the cancel with "\x02", a bare setting
-// with "%"); replies end with "\r\n" and hold no G or Q, where the translator cuts packets.
+// homed or not, the position, the probe head angles and the security challenge. It moves
+// nothing. Commands end with "\n" (the cancel with "\x02", a bare setting with "%"); replies end
+// with "\r\n" and hold no G or Q, where the translator cuts packets.
 //
 //   INIT                       -> %
 //   AUTZER                     -> homes: position 0,0,0; %
@@ -18,11 +18,10 @@
 //   PRBLPA, PRBGPA, PRBPIN, PRBTYP, SET_VAR, %  -> %
 //   1 + "\x02" (cancel)        -> READY
 //   anything else              -> ERROR 0x12000019 INVALID COMMAND
-// MOVE and PTMEAS before homing get ERROR 0x1400002C NOT HOMED. A PRBTYP while the machine is
-// neither homed nor in DCC mode is the probe setup that the first DCC mode needs, and gets no
-// answer of its own. Lines given to Inject (the program's standard input) go to the translator as
-// they are, with "\r\n": an E-stop "<2<ESTOP TRUE ", an error "ERROR 0x14000032 COLLISION", a jog
-// box key "<2<KEY x,y,z" or an operator's hit "<2<HIT x,y,z,i,j,k".
+// MOVE and PTMEAS before homing get ERROR 0x1400002C NOT HOMED. Lines given to Inject (the
+// program's standard input) go to the translator as they are, with "\r\n": an E-stop
+// "<2<ESTOP TRUE ", an error "ERROR 0x14000032 COLLISION", a jog box key "<2<KEY x,y,z" or an
+// operator's hit "<2<HIT x,y,z,i,j,k".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,7 +39,6 @@ namespace FdcController
         private Random random = new Random();
 
         private bool isHomed = false;
-        private bool isDccMode = false;
         private double[] position = new double[3];
         private double[] head = new double[2];
         private string challenge = null;
@@ -174,12 +172,10 @@ namespace FdcController
                     head = Parse(args);
                     return "%\r\n";
                 case "MODE":
-                    isDccMode = args[0] == "DCC";
                     return "%\r\n";
                 case "SECURITY":
                     return (challenge != null && args[0] == challenge) ? "%\r\n" : "ERROR 0x14000022 SECURITY\r\n";
                 case "PRBTYP":
-                    return (!isHomed && !isDccMode) ? null : "%\r\n";
                 case "PRBLPA":
                 case "PRBGPA":
                 case "PRBPIN":
