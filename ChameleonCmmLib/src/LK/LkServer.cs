@@ -186,7 +186,7 @@ namespace ChameleonCmmLib.LK
                     MsgType = MsgHandler.MessageType;
                     // The handler in the list is a prototype; a clone is unpacked so state never
                     // leaks from one packet to the next.
-                    receivedMessage = (IChmlnServerMessage)MsgHandler.Clone();
+                    receivedMessage = MsgHandler.Clone();
                     receivedMessage.RawAppCmdString = Input;
                     receivedMessage.UnpackRawAppInput();
                     commandFound = true;
@@ -228,7 +228,7 @@ namespace ChameleonCmmLib.LK
                         break;
                     case ICmmMessageType.CLEARERROR:
                         LkClearError ClearError = (LkClearError)receivedMessage;
-                        ClearError.CurrentPosition = (Position)Machine.CurrentPosition;
+                        ClearError.CurrentPosition = Machine.CurrentPosition;
                         if (ClearError.ManualHitRequest)
                         {
                             WaitingForHit = true;

@@ -29,11 +29,11 @@ namespace ChameleonCmmLib.LK
                 new LkParameter("",ICmmProperties.UNKNOWN)};
         }
         public static int HexStr2Int(string str) { return Convert.ToInt32(str, 16); }
-        public static double HexStr2Double(string str) { return (double)HexStr2Int(str); }
+        public static double HexStr2Double(string str) { return HexStr2Int(str); }
         public static string Double2ShortStr(double dVal) { return (Double2Str(dVal)).Substring(4, 4); }
         public static string Double2Str(double dVal)
         { int tempint = (int)dVal; return string.Format("{0:X8}", tempint); }
-        public static double HexStr2DoubleScale(string str) { return (double)HexStr2Int(str) / ScaleResolution; }
+        public static double HexStr2DoubleScale(string str) { return HexStr2Int(str) / ScaleResolution; }
         public static string DoubleScale2Str(double dVal)
         {//0.0001 is the scale (/10000) on the C4
             int tempint = (int)(dVal * ScaleResolution);

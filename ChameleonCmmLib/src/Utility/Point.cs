@@ -214,7 +214,7 @@ namespace ChameleonCmmLib.Utility
         public override bool Equals(object obj)
         {
             Point pnt = obj as Point;
-            if ((pnt as Point) == null)
+            if (pnt == null)
             {
                 return false;
             }

@@ -248,7 +248,7 @@ namespace ChameleonCmmLib.Utility
         public override bool Equals(object obj)
         {
             Position pnt = obj as Position;
-            if ((pnt as Position) == null)
+            if (pnt == null)
             {
                 return false;
             }
