@@ -17,9 +17,7 @@ namespace ChameleonCmmLib.FDC
         }
         public string PackRawOutput2Cmm()
         {
-            string retStr = "";
-            retStr = "1" + "\x02";
-            return RawCmmCmdString = retStr;
+            return RawCmmCmdString = "1" + "\x02";
         }
         public bool UnpackRawCmmResponse() { return true; }
     }

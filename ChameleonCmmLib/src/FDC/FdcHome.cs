@@ -36,7 +36,7 @@ namespace ChameleonCmmLib.FDC
         /// </summary>
         public bool IsMyResponse(string rawResponseString)
         {
-            return (rawResponseString.Contains(String.Format("{0}","%\r\n")));
+            return (rawResponseString.Contains("%\r\n"));
         }
 
         public string PackRawOutput2Cmm()

@@ -42,18 +42,18 @@ namespace ChameleonCmmLib.LK
             : base()
         {
             // Null falls back to the origin, the same as the other constructors.
-            currentPosition = curPos != null ? curPos : currentPosition = new Position(0, 0, 0); ;
+            currentPosition = curPos != null ? curPos : new Position(0, 0, 0);
         }
 
         public LkRotateAB(double A, double B, IPosition curPos)
             : base(A, B)
         {
-            currentPosition = curPos != null ? curPos : currentPosition = new Position(0, 0, 0);
+            currentPosition = curPos != null ? curPos : new Position(0, 0, 0);
         }
         public LkRotateAB(RotationAngle AB, IPosition curPos)
             : base(AB)
         {
-            currentPosition = curPos != null ? curPos : currentPosition = new Position(0, 0, 0);
+            currentPosition = curPos != null ? curPos : new Position(0, 0, 0);
         }
         public IChmlnServerMessage Clone()
         {

@@ -32,12 +32,11 @@ namespace ChameleonCmmLib.LK
         public static double HexStr2Double(string str) { return HexStr2Int(str); }
         public static string Double2ShortStr(double dVal) { return (Double2Str(dVal)).Substring(4, 4); }
         public static string Double2Str(double dVal)
-        { int tempint = (int)dVal; return string.Format("{0:X8}", tempint); }
+        { return string.Format("{0:X8}", (int)dVal); }
         public static double HexStr2DoubleScale(string str) { return HexStr2Int(str) / ScaleResolution; }
         public static string DoubleScale2Str(double dVal)
         {//0.0001 is the scale (/10000) on the C4
-            int tempint = (int)(dVal * ScaleResolution);
-            return string.Format("{0:X8}", tempint);
+            return string.Format("{0:X8}", (int)(dVal * ScaleResolution));
         }
 
         public static string AddChecksum(string str)
@@ -47,9 +46,7 @@ namespace ChameleonCmmLib.LK
             //then subtract 2 from the running result
             //and use hex as the base
 
-            string checksumStr = "";
-
-            checksumStr = str.ToUpper();
+            string checksumStr = str.ToUpper();
             Int64 cktot = 0;
             if (checksumStr.Equals(""))
                 return checksumStr;
