@@ -88,14 +88,14 @@ namespace ChameleonCmmLib.LK
             // B comes in 16-bit two's complement form, so anything above 720 is taken as a wrapped
             // negative. For example, FFF6 = 65526 gives -(65536 - 65526) = -10, which is -5
             // degrees once halved.
-            double XX = LkUtil.HexStr2Int(msg.MsgBody.Substring(4, 4));
-            if (XX > 720)
+            double rawB = LkUtil.HexStr2Int(msg.MsgBody.Substring(4, 4));
+            if (rawB > 720)
             {
-                B = -(65536 - XX);
+                B = -(65536 - rawB);
             }
             else
             {
-                B = XX;
+                B = rawB;
             }
             // Both raw values are in half-degree steps, so A = 90 gives 45 degrees.
             AngleToRotate = new RotationAngle(A / 2, B / 2);
